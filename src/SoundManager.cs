@@ -67,7 +67,8 @@ public class SoundManager : MonoBehaviour
             soundVolume = PlayerPrefs.GetFloat("soundV");
             audioBackground.volume = soundVolume;
         }
-        soundSlider.value = soundVolume;
+        // The volume is stored as a quarter of the slider value.
+        soundSlider.value = soundVolume * 4f;
 
         if (!PlayerPrefs.HasKey("popV"))
         {

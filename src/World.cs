@@ -32,8 +32,8 @@ public class World
 
     public PointBallController GetBallAt(int x, int y)
     {
-        // Only upper bounds are checked. A negative index throws.
-        if (x >= balls.GetLength(0) || y >= balls.GetLength(1))
+        // Outside the grid there is no ball.
+        if (x < 0 || y < 0 || x >= balls.GetLength(0) || y >= balls.GetLength(1))
         {
             return null;
         }

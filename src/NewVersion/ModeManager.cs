@@ -63,9 +63,9 @@ namespace NewVersion
 
         private void Start()
         {
-            // This runs after Awake, so MaxTurns takes the custom limit slider's minimum instead
-            // of the constructor's 20, even while the predefined canvas is shown.
-            SetMaxTurns();
+            // The predefined canvas is shown first, so its controls give the turns: endless when
+            // untouched.
+            SetPreTurns();
         }
 
         public void SetMaxLive()
@@ -93,7 +93,8 @@ namespace NewVersion
 
         public void SetDiff()
         {
-            CurrentMode.CurrentDifficulty = SliderDiffKind.value == 0 ? Difficulty.Easy : Difficulty.Hard;
+            Slider slider = CurrentMode.CurrentModeKind == global::ModeKind.Custom ? SliderDiff : SliderDiffKind;
+            CurrentMode.CurrentDifficulty = slider.value == 0 ? Difficulty.Easy : Difficulty.Hard;
 
             // In custom mode the kind must stay Custom, so only predefined modes re-derive it.
             if (CurrentMode.CurrentModeKind != global::ModeKind.Custom)
