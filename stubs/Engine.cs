@@ -34,17 +34,13 @@ namespace UnityEngine
             {
                 Awake(gameObject);
             }
-            foreach (var behaviour in Behaviours().Where(b => !b.started))
-            {
-                behaviour.started = true;
-                Send(behaviour, "Start");
-            }
+            Start();
         }
 
-        /// <summary>One frame: FixedUpdate, the physics step, Update, then the coroutines.</summary>
+        /// <summary>One frame: Start for what is new, FixedUpdate, the physics step, Update, then the coroutines.</summary>
         public static void Frame()
         {
-            Load();
+            Start();
             Send("FixedUpdate");
             Step();
             Send("Update");
@@ -70,6 +66,15 @@ namespace UnityEngine
             {
                 behaviour.awoken = true;
                 Send(behaviour, "Awake");
+            }
+        }
+
+        private static void Start()
+        {
+            foreach (var behaviour in Behaviours().Where(b => !b.started))
+            {
+                behaviour.started = true;
+                Send(behaviour, "Start");
             }
         }
 
