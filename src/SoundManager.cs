@@ -47,7 +47,7 @@ public class SoundManager : MonoBehaviour
         }
         else
         {
-            musicWork = PlayerPrefs.GetInt("music") == 1 ? true : false;
+            musicWork = PlayerPrefs.GetInt("music") == 1;
         }
 
 
