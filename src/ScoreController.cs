@@ -100,7 +100,7 @@ public class ScoreController : MonoBehaviour
         {
             // Custom bests are keyed by difficulty, turns and lives. Example: Hard, no limit, 3
             // lives gives "custom-Hard--1-3". SaveBest must build the same key.
-            string customKey = string.Format("custom-{0}-{1}-{2}", NewVersion.ModeManager.CurrentMode.CurrentDifficulty.ToString(),
+            string customKey = string.Format("custom-{0}-{1}-{2}", NewVersion.ModeManager.CurrentMode.CurrentDifficulty,
                 NewVersion.ModeManager.CurrentMode.MaxTurns, NewVersion.ModeManager.CurrentMode.MaxLives);
             res = PlayerPrefs.GetInt(customKey, 0);
         }
@@ -128,7 +128,7 @@ public class ScoreController : MonoBehaviour
         }
         else
         {
-            string customKey = string.Format("custom-{0}-{1}-{2}", NewVersion.ModeManager.CurrentMode.CurrentDifficulty.ToString(),
+            string customKey = string.Format("custom-{0}-{1}-{2}", NewVersion.ModeManager.CurrentMode.CurrentDifficulty,
                 NewVersion.ModeManager.CurrentMode.MaxTurns, NewVersion.ModeManager.CurrentMode.MaxLives);
             PlayerPrefs.SetInt(customKey, currentScore);
         }
